@@ -160,8 +160,8 @@ namespace Welvilia.Data
                                         j.Features = backup;
                                     };
 
-            // The tokenizer splits on spaces; tokens without a dictionary entry are dropped from
-            // the mapped vector.
+            // The tokenizer splits on spaces; tokens without a dictionary entry map to 0, the
+            // padding value.
             var text_to_array = _mlContext.Transforms.Text.TokenizeIntoWords("TokenizedWords", "Sentiment_Text").
                 Append(_mlContext.Transforms.Conversion.MapValue("VariableLengthFeatures", dictionary, "TokenizedWords"));
 

@@ -16,11 +16,9 @@ namespace Welvilia.Data.Services
 
         public static int ToInt(this string theString, int def = 0)
         {
-            int value = def;
+            int value;
 
-            // On parse failure TryParse writes 0 into value, so def is never returned.
-            int.TryParse(theString, out value);
-            return value;
+            return int.TryParse(theString, out value) ? value : def;
         }
 
 

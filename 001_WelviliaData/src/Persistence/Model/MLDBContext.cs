@@ -6,8 +6,8 @@ namespace Welvilia.Data.Persistence.Model
     {
 
         /// <summary>
-        /// Without options the context falls back to the local SQL Express connection in
-        /// OnConfiguring.
+        /// Without options the context falls back in OnConfiguring to the SQLite connection in
+        /// MLDB_SQLITE when that is set, else to the local SQL Express connection.
         /// </summary>
         public MLDBContext() { }
         public MLDBContext(DbContextOptions<MLDBContext> options) : base(options) { }
@@ -17,9 +17,14 @@ namespace Welvilia.Data.Persistence.Model
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            // The hard-coded connection is used only when options did not already configure a
-            // provider.
-            if (!optionsBuilder.IsConfigured)
+            // The SQLite stand-in or the hard-coded connection is used only when options did not
+            // already configure a provider.
+            string sqlite = System.Environment.GetEnvironmentVariable("MLDB_SQLITE");
+            if (!optionsBuilder.IsConfigured && !string.IsNullOrEmpty(sqlite))
+            {
+                optionsBuilder.UseSqlite(sqlite);
+            }
+            else if (!optionsBuilder.IsConfigured)
             {
                 optionsBuilder.UseSqlServer("Server=.\\SQLExpress;Database=ML;Trusted_Connection=True;");
             }
