@@ -60,7 +60,7 @@ namespace Welvilia.Data
 
                 // Cleaning uses Regex, which cannot be translated to SQL, so ToList pulls the rows
                 // first and the cleanup runs in memory.
-                var rawReview = context.Predictions.Where(c => c.Test == test)
+                var rawReview = context.Predictions.Where(c => c.Test == test).OrderBy(c => c.Id)
                     .Select(c => new Prediction_Input { Sentiment_Text = Regex.Replace(c.RawText, @"[^\w\s]", string.Empty).ToLower().Trim() }).ToList();
 
 
@@ -77,14 +77,14 @@ namespace Welvilia.Data
 
 
         /// <summary>
-        /// Rows are filtered exactly as in TransformTrainingData so the i-th label matches the i-th
-        /// feature row.
+        /// Rows are ordered and filtered exactly as in TransformTrainingData so the i-th label matches
+        /// the i-th feature row.
         /// </summary>
         public IDataView GetLables(bool test = false)
         {
             using (MLDBContext context = new MLDBContext())
             {
-                var rawReview = context.Predictions.Where(c => c.Test == test).ToList();
+                var rawReview = context.Predictions.Where(c => c.Test == test).OrderBy(c => c.Id).ToList();
 
                 // Cancella i record troppo lunghi o troppo corti
                 rawReview = rawReview.Select(c => new { c, count = Regex.Replace(c.RawText, @"[^\w\s]", string.Empty).ToLower().Trim().Split(" ").Count() })

@@ -34,11 +34,11 @@ namespace Welvilia.Data.Tests
         }
 
         [Fact]
-        public void ToCsvQuotesHeaderAndLinesWhole()
+        public void ToCsvQuotesEachField()
         {
-            var lines = new[] { new Row { Name = "a &amp; b", Count = 2 }, new Row { Count = 3 } }.ToCsv(";").ToList();
+            var lines = new[] { new Row { Name = "a &amp; b; &quot;c&quot;", Count = 2 }, new Row { Count = 3 } }.ToCsv(";").ToList();
 
-            Assert.Equal(new[] { "\"Name;Count\"", "\"a & b;2\"", "\";3\"" }, lines);
+            Assert.Equal(new[] { "\"Name\";\"Count\"", "\"a & b; \"\"c\"\"\";\"2\"", "\"\";\"3\"" }, lines);
         }
     }
 }

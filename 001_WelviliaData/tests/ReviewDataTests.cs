@@ -58,12 +58,24 @@ namespace Welvilia.Data.Tests
         }
 
         [Fact]
-        public void ImportOfAFileNamedWithoutRatingFails()
+        public void ImportOfAFileNamedWithoutRatingFailsPrintsWhyAndKeepsNoReview()
         {
+            // Files of a folder are listed before those of its subfolders.
             var folder = NewReviewFolder();
-            File.WriteAllText(Path.Combine(folder, "train", "unrated.txt"), "No rating in the name.");
+            File.WriteAllText(Path.Combine(folder, "train", "1_8.txt"), "A fine film.");
+            Directory.CreateDirectory(Path.Combine(folder, "train", "more"));
+            File.WriteAllText(Path.Combine(folder, "train", "more", "unrated.txt"), "No rating in the name.");
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
 
             Assert.False(new Importer(folder).ImportFiles("train", "txt", false));
+            Console.SetOut(console);
+            Assert.Contains("IndexOutOfRangeException", output.ToString());
+            using (var context = new MLDBContext())
+            {
+                Assert.Empty(context.Reviews);
+            }
         }
 
         [Fact]

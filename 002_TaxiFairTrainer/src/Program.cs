@@ -25,7 +25,7 @@ namespace TaxiFair.Trainer
         static string _trainDataPath = GetAbsolutePath(_trainDataRelativePath);
         static string _testDataPath = GetAbsolutePath(_testDataRelativePath);
 
-        static string _baseModelsRelativePath = @"/TaxiFair.Output";
+        static string _baseModelsRelativePath = @"../../../../TaxiFair.Output";
         static string _modelFareRelativePath = $"{_baseModelsRelativePath}/TaxiFair.Model.Fare.zip";
         static string _modelTimeRelativePath = $"{_baseModelsRelativePath}/TaxiFair.Model.Time.zip";
 

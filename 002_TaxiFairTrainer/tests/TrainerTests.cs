@@ -11,8 +11,10 @@ namespace TaxiFair.Trainer.Tests
 {
     public class TrainerTests
     {
-        const string FareModelPath = "/TaxiFair.Output/TaxiFair.Model.Fare.zip";
-        const string TimeModelPath = "/TaxiFair.Output/TaxiFair.Model.Time.zip";
+        // Beside the training data: four folders up from the trainer's assembly.
+        static readonly string OutputFolder = Path.Combine(Path.GetDirectoryName(typeof(TaxiTrip).Assembly.Location), "../../../../TaxiFair.Output");
+        static readonly string FareModelPath = Path.Combine(OutputFolder, "TaxiFair.Model.Fare.zip");
+        static readonly string TimeModelPath = Path.Combine(OutputFolder, "TaxiFair.Model.Time.zip");
 
         /// <summary>
         /// Signals once Main has printed its last line and reached Console.ReadKey.
@@ -36,7 +38,6 @@ namespace TaxiFair.Trainer.Tests
         [Fact]
         public void MainTrainsSavesAndTheFareModelPricesByDistance()
         {
-            Directory.CreateDirectory("/TaxiFair.Output");
             File.Delete(FareModelPath);
             File.Delete(TimeModelPath);
             var watch = new ConsoleWatch();

@@ -39,6 +39,8 @@ namespace Welvilia.Data.Services
                 // transform each file into a dataview
                 using (MLDBContext context = new MLDBContext())
                 {
+                    // One transaction for the whole import: a failure keeps no review of it.
+                    using var transaction = context.Database.BeginTransaction();
 
                     foreach (var file in allfiles)
                     {
@@ -75,9 +77,9 @@ namespace Welvilia.Data.Services
                         }
                     }
 
-                    // Labels are only persisted at this final save, so an exception before it
-                    // leaves reviews stored without labels.
+                    // The last label is persisted at this final save, and the import is committed.
                     context.SaveChanges(); // Persist data
+                    transaction.Commit();
                     return true;
 
 
@@ -85,9 +87,8 @@ namespace Welvilia.Data.Services
 
             } catch (Exception e)
             {
-                // Only the inner exception is printed, which is null for exceptions that wrap
-                // nothing.
-                Console.WriteLine(e.InnerException);
+                // The whole exception is printed, with its inner exception if any.
+                Console.WriteLine(e);
                 return false;
             }
         }

@@ -31,14 +31,14 @@ namespace Welvilia.Data.Services
         {
             PropertyInfo[] properties = typeof(T).GetProperties();
 
-            // The header is quoted as one whole string, not field by field.
-            yield return "\"" + string.Join(separator, properties.Select(p => p.Name).ToArray()) + "\"";
+            // Each header name is quoted as a field of its own.
+            yield return string.Join(separator, properties.Select(p => "\"" + p.Name + "\"").ToArray());
 
             foreach (var o in objectlist)
             {
-                // Null property values become empty fields; the whole line is HTML-decoded after
-                // joining, so separators inside values are not escaped.
-                yield return "\"" + HttpUtility.HtmlDecode(string.Join(separator, properties.Select(p => (p.GetValue(o, null) ?? "").ToString()).ToArray())) + "\"";
+                // Null property values become empty fields; each value is HTML-decoded and quoted on
+                // its own, quotes inside it doubled, so separators inside values stay in their field.
+                yield return string.Join(separator, properties.Select(p => "\"" + HttpUtility.HtmlDecode((p.GetValue(o, null) ?? "").ToString()).Replace("\"", "\"\"") + "\"").ToArray());
             }
         }
 
