@@ -20,7 +20,7 @@ namespace Welvilia.Data.Example
             Console.WriteLine("train imported: " + importer.ImportFiles("train", "txt", false));
             Console.WriteLine("test imported: " + importer.ImportFiles("test", "txt", true));
 
-            Prep prep = new Prep(100);
+            Prep prep = new Prep(IntermediateFeatures.MaxSentenceLength);
             var features = mlContext.Data.CreateEnumerable<IntermediateFeatures>(prep.TransformLiveData(args[1]), false).First();
             Console.WriteLine(string.Join<int>('|', features.Features));
         }

@@ -1,5 +1,6 @@
 using Microsoft.ML;
 using Welvilia.Data;
+using Welvilia.Data.Model;
 using Welvilia.Data.Services;
 using System;
 
@@ -14,7 +15,7 @@ namespace Welvilia.DataTransform
             // The importer is constructed here but never used below.
             Importer importer = new Importer("C:\\Data\\Projects\\Example\\Book\\Welvilia\\Welvilia.DataTransform");
             Exporter exporter = new Exporter("C:\\Data\\Projects\\Example\\Book\\Welvilia\\Welvilia.DataTransform\\OutputData");
-            Data.Prep prep = new Data.Prep(100);
+            Data.Prep prep = new Data.Prep(IntermediateFeatures.MaxSentenceLength);
             
             // The flag passed to TransformTrainingData and GetLables picks the set: false builds
             // the training set, true builds the test set.
