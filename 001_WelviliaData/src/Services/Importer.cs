@@ -46,7 +46,7 @@ namespace Welvilia.Data.Services
                     {
                         // A name without an underscore throws here and aborts the whole import; a
                         // non-numeric part becomes 0.
-                        var keyRange = Path.GetFileName(file).Split('_')[1].Split('.')[0].ToInt(0);
+                        var rating = Path.GetFileName(file).Split('_')[1].Split('.')[0].ToInt(0);
 
                         IDataView dataView = _mlContext.Data.LoadFromTextFile<RawReview>(file, separatorChar: '\t', hasHeader: false, allowQuoting: true, trimWhitespace: true, allowSparse: false);
 
@@ -73,7 +73,7 @@ namespace Welvilia.Data.Services
                             int id = review.Id;
 
                             // Copy Label to Db
-                            var label = new Label { ReviewId = id, Sentiment = keyRange }; context.Add(label);
+                            var label = new Label { ReviewId = id, Sentiment = rating }; context.Add(label);
                         }
                     }
 
