@@ -117,7 +117,7 @@ namespace Welvilia.Data
                 // Words are split on single spaces, so runs of spaces produce empty-string tokens
                 // that can enter the vocabulary.
                 string s = string.Join(" ", context.Reviews.Select(c => c.RawText).ToArray());
-                s = Regex.Replace(s, @"[^\w\s]", string.Empty).ToLower().Trim(); ;
+                s = Regex.Replace(s, @"[^\w\s]", string.Empty).ToLower().Trim();
 
                 // Keeps the 10000 most frequent words; ties keep whatever order the grouping
                 // yields.
@@ -129,11 +129,9 @@ namespace Welvilia.Data
                     .Distinct().ToArray();
 
                 // Indices start at 1 so that 0 stays free for padding and unknown words.
-                var result1 = words
+                return words
         .Select((value, index) => new { value, index })
         .ToDictionary(pair => pair.value, pair => pair.index + 1);
-
-                return result1;
             }
 
 
